@@ -1,6 +1,6 @@
 // Stand-in for IBAK's SoftControl, the proprietary COM component that drives an IBAK Pioneer
-// inspection camera and cannot be had here. It keeps the values set on it, one store per type
-// (ids are per type), and hands the doubles back; Execute drives no device.
+// inspection camera and cannot be had here. It keeps the doubles set on it and hands them back
+// (ids are per type: string 7 is not double 7); the rest drives no device.
 using System.Collections.Generic;
 
 namespace IBAKSoftControl
@@ -24,13 +24,11 @@ namespace IBAKSoftControl
 
     class SoftControl : ISoftControl
     {
-        private readonly Dictionary<int, string> strings = new Dictionary<int, string>();
-        private readonly Dictionary<int, int> ints = new Dictionary<int, int>();
         private readonly Dictionary<int, double> doubles = new Dictionary<int, double>();
 
-        public void SetStringValue(int id, string value) { strings[id] = value; }
+        public void SetStringValue(int id, string value) { }
 
-        public void SetIntValue(int id, int value) { ints[id] = value; }
+        public void SetIntValue(int id, int value) { }
 
         public void SetDoubleValue(int id, double value) { doubles[id] = value; }
 
