@@ -40,7 +40,7 @@ namespace pioneer_softcontrols
 
             Thread t = new Thread(() =>
             {
-                while (true)
+                while (listener != null)
                 {
                     try
                     {
