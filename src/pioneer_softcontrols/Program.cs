@@ -71,10 +71,10 @@ namespace pioneer_softcontrols
 
             if(str == "getdist")
             {
-                double maindist = 0, sat2dist = 0;
+                double maindist = 0, satdist = 0;
                 sc.GetDoubleValue(7, ref maindist);
-                sc.GetDoubleValue(10, ref sat2dist);
-                string reply = string.Format("getdist:{0:F2}:{1:F2}", maindist, sat2dist);
+                sc.GetDoubleValue(10, ref satdist);
+                string reply = string.Format("getdist:{0:F2}:{1:F2}", maindist, satdist);
                 byte[] replyBytes = Encoding.ASCII.GetBytes(reply);
                 listener.SendAsync(replyBytes, replyBytes.Length, new IPEndPoint(endPoint.Address, 5112));
             }
